@@ -9,7 +9,7 @@ public class GameManager : MonoBehaviour
 {
 	private bool Shifting = false;
 	public float GameTime = 0;
-	public float shiftSpeed = 10f;
+	public float shiftSpeed = -10f;
 	public float PermanentShiftSpeed = -2f;
 	/* if PermanentShiftSpeed == -2, ShiftAcceleration == -0.1, ShiftAccelerationTime == 5, then 
 		at 5th second, shift speed become -2.1 / m, at 10th second, shift speed become -2.2 / m...

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ObjectGenerator : MonoBehaviour
+{
+	public int roadsPassed;
+}
