@@ -453,8 +453,6 @@ namespace UnityEngine
 			pending.Clear();
 			coroutines.Clear();
 			Resources.prefabs.Clear();
-			PlayerPrefs.DeleteAll();
-			Social.localUser = new Social.LocalUser();
 		}
 
 		public static void Frame() {
