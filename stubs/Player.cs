@@ -28,8 +28,7 @@ public static class Player
 		GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
 		camera.AddComponent<Camera>();
 		Child(camera, "GameOverTrack").AddComponent<AudioSource>();
-		new GameObject("RightStick");
-		new GameObject("LeftStick");
+		GameObject rightStick = new GameObject("RightStick"), leftStick = new GameObject("LeftStick");
 
 		GameObject ingame = new GameObject("IngamePanel");
 		Text score = Label(ingame, "Score"), best = Label(ingame, "Best"), coins = Label(ingame, "Coins");
@@ -89,8 +88,8 @@ public static class Player
 		gameManager.IngameBestScore = new[] { best, gameoverBest };
 		gameManager.NewRecordText = record.gameObject;
 		gameManager.earnedCoinsText = new[] { coins };
-		gameManager.rightStick = GameObject.Find("RightStick");
-		gameManager.leftStick = GameObject.Find("LeftStick");
+		gameManager.rightStick = rightStick;
+		gameManager.leftStick = leftStick;
 
 		Engine.Frame();
 	}

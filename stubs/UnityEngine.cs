@@ -145,8 +145,9 @@ namespace UnityEngine
 		internal bool awoken, started, on;
 
 		public void StartCoroutine(IEnumerator routine) {
-			Engine.coroutines.Add(new Engine.Coroutine { owner = this, routine = routine });
-			Engine.Step(Engine.coroutines.Last());
+			Engine.Coroutine coroutine = new Engine.Coroutine { owner = this, routine = routine };
+			Engine.coroutines.Add(coroutine);
+			Engine.Step(coroutine);
 		}
 
 		internal void Call(string method) {

@@ -61,12 +61,13 @@ public class RunTests : GameTest
 		Assert.Equal(CharactersProvider.Characters()[2].prefabName + "(Clone)", Hero.gameObject.name);
 		Assert.Equal(-1f, Hero.transform.position.z, 3);
 		Assert.Equal(0.5f, Hero.transform.position.y, 3);
-		Assert.StartsWith("StartPart", Parts[0].gameObject.name);
-		for (int i = 1; i < Parts.Length; i++) {
-			Assert.StartsWith(i % 2 == 1 ? "road" : "ground", Parts[i].gameObject.name);
-			Assert.Equal(Parts[i - 1].GetComponent<Collider>().bounds.max.z, Parts[i].GetComponent<Collider>().bounds.min.z, 3);
+		Transform[] parts = Parts;
+		Assert.StartsWith("StartPart", parts[0].gameObject.name);
+		for (int i = 1; i < parts.Length; i++) {
+			Assert.StartsWith(i % 2 == 1 ? "road" : "ground", parts[i].gameObject.name);
+			Assert.Equal(parts[i - 1].GetComponent<Collider>().bounds.max.z, parts[i].GetComponent<Collider>().bounds.min.z, 3);
 		}
-		Assert.True(Parts.Last().GetComponent<Collider>().bounds.max.z >= View.max.z);
+		Assert.True(parts.Last().GetComponent<Collider>().bounds.max.z >= View.max.z);
 		Assert.Contains("Ads: hide banner", log.ToString());
 		Assert.Equal(4f, GameObject.Find("Main Camera").GetComponent<Camera>().orthographicSize);
 	}
