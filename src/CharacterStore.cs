@@ -49,6 +49,13 @@ public class CharacterStore : MonoBehaviour {
 			return;
 		}
 
+		if (flashingLeft > 0) {
+			flashingLeft = Mathf.Max (0, flashingLeft - Time.deltaTime * 10);
+			foreach(Button b in _buttonAddCoins)
+			{
+				b.image.color = Mathf.Sin (flashingLeft) < 0 ? Color.green : Color.white;
+			}
+		}
 	}
 
 	public void OnDisable()

@@ -35,6 +35,6 @@ public static class GameSettings
 		/// <summary>
 		/// onShare appends this to the shared Android text.
 		/// </summary>
-		public static string AndroidShareLink = "market://details?id=" + AndroidPackageIdentifier;
+		public static string AndroidShareLink = "https://play.google.com/store/apps/details?id=" + AndroidPackageIdentifier;
 		public static string iOSShareLink = "itms-apps://itunes.apple.com/app/id" + kAppleAppID;
 }

@@ -225,6 +225,7 @@ namespace UnityEngine
 		public float r, g, b, a;
 
 		public static Color green { get { return new Color { g = 1, a = 1 }; } }
+		public static Color white { get { return new Color { r = 1, g = 1, b = 1, a = 1 }; } }
 	}
 
 	public struct Bounds
@@ -332,6 +333,10 @@ namespace UnityEngine
 		public static float Ceil(float f) { return MathF.Ceiling(f); }
 
 		public static float Pow(float f, float p) { return MathF.Pow(f, p); }
+
+		public static float Max(float a, float b) { return MathF.Max(a, b); }
+
+		public static float Sin(float f) { return MathF.Sin(f); }
 
 		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 
@@ -491,7 +496,7 @@ namespace UnityEngine.UI
 
 	public class Image : Behaviour
 	{
-		public Color color;
+		public Color color = Color.white;
 	}
 
 	public class Button : Behaviour
