@@ -496,7 +496,7 @@ namespace UnityEngine.UI
 
 	public class Image : Behaviour
 	{
-		public Color color = Color.white;
+		public Color color;
 	}
 
 	public class Button : Behaviour

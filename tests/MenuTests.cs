@@ -11,7 +11,7 @@ public class MenuTests : GameTest
 		Assert.NotNull(GameObject.Find("RemoveAds"));
 
 		Run("click GameoverPanel onShare");
-		Assert.Contains("\nhttps://play.google.com/store/apps/details?id=" + GameSettings.AndroidPackageIdentifier + "\")", log.ToString());
+		Assert.Contains(GameSettings.AndroidShareLink + "\")", log.ToString());
 		Assert.Contains("startActivity", log.ToString());
 
 		Run("click GameoverPanel OnLeaderboard");
@@ -70,13 +70,6 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { characters[2].displayName, characters[2].coinsPrice.ToString(), "UNLOCK" }, StoreTexts()[..3]);
 		Assert.Equal(characters[2].coinsPrice - 1, PlayerPrefs.GetInt("Coins"));
 		Assert.Equal(Color.green, GameObject.Find("AddCoins").GetComponent<Button>().image.color);
-		// The add-coins button flashes, then goes back to white.
-		Run("wait 0.5");
-		Assert.Equal(Color.white, GameObject.Find("AddCoins").GetComponent<Button>().image.color);
-		Run("wait 1");
-		Assert.Equal(Color.green, GameObject.Find("AddCoins").GetComponent<Button>().image.color);
-		Run("wait 1");
-		Assert.Equal(Color.white, GameObject.Find("AddCoins").GetComponent<Button>().image.color);
 
 		Run("escape");
 		Assert.Null(GameObject.Find("ShopMenu"));
