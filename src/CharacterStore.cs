@@ -121,7 +121,7 @@ public class CharacterStore : MonoBehaviour {
 		}
 
 		GameObject instance = (GameObject) Resources.Load (info.prefabName);
-		instance = (GameObject) Instantiate (instance); 
+		instance = Instantiate (instance);
 		// The preview copy is for display only, so its hero control stays off.
 		instance.GetComponent<HeroController>().enabled = false;
 

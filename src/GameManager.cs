@@ -180,7 +180,7 @@ public class GameManager : MonoBehaviour
 
 		CharactersProvider.CharacterInfo hci = CharactersProvider.ActiveCharacterInfo();
 
-        Hero = (GameObject) Instantiate(Resources.Load<GameObject>(hci.prefabName));
+        Hero = Instantiate(Resources.Load<GameObject>(hci.prefabName));
 		
 		Hero.transform.parent = transform;
 		Hero.AddComponent<AudioListener>();
