@@ -41,7 +41,7 @@ public class GameManager : MonoBehaviour
 
 	public void ShiftToZ(float z) {
 		Shifting = true;
-		_restoreHeroTransform = Hero.transform.position;
+		_restoreHeroPosition = Hero.transform.position;
 	}
 
 	public void ShiftToPlayer() {
@@ -51,7 +51,7 @@ public class GameManager : MonoBehaviour
 	public GameObject rightStick;
 	public GameObject leftStick;
 
-	private Vector3 _restoreHeroTransform;
+	private Vector3 _restoreHeroPosition;
 
 	private bool playerStartGame = false;
 
@@ -206,7 +206,7 @@ public class GameManager : MonoBehaviour
 			Hero.transform.position = respawner.transform.position;
 		}
 		
-		_restoreHeroTransform = Hero.transform.position;
+		_restoreHeroPosition = Hero.transform.position;
 		
 		Destroy(respawner);
 		
@@ -245,7 +245,7 @@ public class GameManager : MonoBehaviour
 		LerpCameraZoom();
 		
 	
-		Debug.DrawRay(_restoreHeroTransform, Vector3.up*10);
+		Debug.DrawRay(_restoreHeroPosition, Vector3.up*10);
 		if (!IsGameOver && playerStartGame) {
 			GameTime += Time.deltaTime;
 
@@ -254,13 +254,13 @@ public class GameManager : MonoBehaviour
 			// negative step time turns acceleration off.
 			float acceleration = ShiftAccelerationTime > 0? 
 				Mathf.Floor(GameTime / ShiftAccelerationTime) * ShiftAcceleration: 0f;
-			float xcoord = -5;
+			float zcoord = -5;
 
 		
 			// Speed grows with the square of the hero's distance ahead of z = -5, so a hero
 			// further forward is pushed back faster. At z = -3, diff = 4 and the speed is 4 * -2 =
 			// -8 per second; anywhere at or behind z = -4 the factor is clamped to 1.
-			float diff = Mathf.Pow(Hero.transform.localPosition.z - xcoord, 2) * Mathf.Sign(Hero.transform.localPosition.z - xcoord);
+			float diff = Mathf.Pow(Hero.transform.localPosition.z - zcoord, 2) * Mathf.Sign(Hero.transform.localPosition.z - zcoord);
 			if (diff < 0f) {
 				diff = 0f;
 			}
@@ -276,7 +276,7 @@ public class GameManager : MonoBehaviour
 			float LocalShiftSpeed = (Shifting? shiftSpeed : localStableSpeed) * Time.deltaTime;
 			Hero.transform.localPosition +=	new Vector3(0, 0, LocalShiftSpeed);
 	
-			_restoreHeroTransform.z += LocalShiftSpeed;
+			_restoreHeroPosition.z += LocalShiftSpeed;
 			
 			for (int i = 0; i < GroundControl.childCount; i++) {
 				Transform go = GroundControl.GetChild(i);
@@ -299,10 +299,10 @@ public class GameManager : MonoBehaviour
 
 		// This runs even after game over and adds at most 3 parts per frame, so a long gap fills
 		// over several frames.
-		int tmp = 0;
+		int spawnedThisFrame = 0;
 		while (LastSpawnedObject.GetComponent<Collider>().bounds.max.z
-			< GetComponent<Collider>().bounds.max.z && tmp < 3) {
-			tmp++;
+			< GetComponent<Collider>().bounds.max.z && spawnedThisFrame < 3) {
+			spawnedThisFrame++;
 			SpawnPart();
 		}
         
@@ -475,9 +475,9 @@ public class GameManager : MonoBehaviour
 
 			// The hero keeps its z and the ground moves back by the gap instead, so the saved spot
 			// ends up under the hero.
-			float diff = _restoreHeroTransform.z - Hero.transform.position.z;
-			Hero.transform.position = new Vector3(_restoreHeroTransform.x, _restoreHeroTransform.y, Hero.transform.position.z);
-			_restoreHeroTransform = Hero.transform.position;
+			float diff = _restoreHeroPosition.z - Hero.transform.position.z;
+			Hero.transform.position = new Vector3(_restoreHeroPosition.x, _restoreHeroPosition.y, Hero.transform.position.z);
+			_restoreHeroPosition = Hero.transform.position;
 			Hero.GetComponent<Rigidbody>().velocity = Vector3.zero;
 
 			for (int i = 0; i < GroundControl.childCount; i++) {
