@@ -68,7 +68,9 @@ public class GameManager : MonoBehaviour
 		string JS = textAsset.text;
 		
 		string platform = "editor";
-        platform = "android";
+		#if UNITY_ANDROID
+		platform = "android";
+		#endif
 		
 		Dictionary<string, object> dict = Json.Deserialize(JS) as Dictionary<string, object>;
 		if (dict.ContainsKey(platform))  {
