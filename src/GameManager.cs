@@ -65,14 +65,13 @@ public class GameManager : MonoBehaviour
 		_Instance = this;
 		string unityAdsId = "12345";
 		TextAsset textAsset = (TextAsset) Resources.Load("Game-era.data.json");
-		string JS = textAsset.text;
 		
 		string platform = "editor";
 		#if UNITY_ANDROID
 		platform = "android";
 		#endif
 		
-		Dictionary<string, object> dict = Json.Deserialize(JS) as Dictionary<string, object>;
+		Dictionary<string, object> dict = Json.Deserialize(textAsset.text) as Dictionary<string, object>;
 		if (dict.ContainsKey(platform))  {
 			dict = dict[platform] as Dictionary<string, object>;
 			if (dict.ContainsKey("unityads_id")) {
